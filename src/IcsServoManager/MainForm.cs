@@ -759,9 +759,11 @@ namespace IcsServoManager
                 try
                 {
                     // devicesTable is keyed by display name. When AssignComPort filled the box
-                    // with raw port names, this lookup can throw, and the catch below then treats
-                    // it as a failed open.
-                    serialPort.PortName = devicesTable[comSelectBox.Text];
+                    // with raw port names, the name shown is the port name itself.
+                    string portName;
+                    if (devicesTable == null || !devicesTable.TryGetValue(comSelectBox.Text, out portName))
+                        portName = comSelectBox.Text;
+                    serialPort.PortName = portName;
 
                     serialPort.Open();
                     // A short pause after opening, before checking IsOpen and sending commands.
@@ -795,7 +797,7 @@ namespace IcsServoManager
             if (flag)
             {
                 // OverWriteOffset is set as in readButton_Click, so that balance and offset come
-                // from the servo on the first read after connecting.
+                // from the servo on the first read after connecting, and then follows the box again.
                 rsx.OverWriteOffset = true;
                 if (!ReadServoData())
                     MessageBox.Show(Resources.CouldNotReadData);
@@ -804,7 +806,7 @@ namespace IcsServoManager
                     ShowData();
                     writeButton.Enabled = true;
                 }
-                rsx.OverWriteOffset = false;
+                rsx.OverWriteOffset = overWriteCheckBox.Checked;
             }
         }
 
@@ -978,8 +980,8 @@ namespace IcsServoManager
         private void readButton_Click(object sender, EventArgs e)
         {
             // OverWriteOffset stays true only for this read, so that balance and offset are taken
-            // from the servo. It is reset to false afterwards, even after a failed read, and so
-            // does not keep the overWriteCheckBox state.
+            // from the servo. Afterwards, even after a failed read, it follows overWriteCheckBox
+            // again.
             rsx.OverWriteOffset = true;
 
             if (ReadServoData())
@@ -989,7 +991,7 @@ namespace IcsServoManager
                 writeButton.Enabled = true;
             }
 
-            rsx.OverWriteOffset = false;
+            rsx.OverWriteOffset = overWriteCheckBox.Checked;
         }
 
         /// <summary>
