@@ -82,10 +82,11 @@ namespace IcsServoManager
         {
             try
             {
-                Position = (uint)this.trackBar.Value;
-                // Detaching the handler around the assignment keeps this update from calling
-                // numericUpDown_ValueChanged.
+                // The handler is detached before Position is set, because the setter also moves
+                // numericUpDown; numericUpDown_ValueChanged would otherwise raise PositionChange a
+                // second time.
                 numericUpDown.ValueChanged -= new EventHandler(numericUpDown_ValueChanged);
+                Position = (uint)this.trackBar.Value;
                 numericUpDown.Value = Position;
                 numericUpDown.Invalidate();
                 numericUpDown.ValueChanged += new EventHandler(numericUpDown_ValueChanged);

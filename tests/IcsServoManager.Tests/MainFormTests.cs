@@ -25,7 +25,7 @@ namespace IcsServoManager.Tests
         }
 
         [Fact]
-        public void NumericBoxMovesTheSettingAndPositionClamps()
+        public void BarAndNumericBoxMoveTheSettingOnceAndPositionClamps()
         {
             using (MainForm form = new MainForm())
             {
@@ -33,6 +33,14 @@ namespace IcsServoManager.Tests
                 speed.Get<NumericUpDown>("numericUpDown").Value = 100;
                 Assert.Equal(100u, speed.Position);
                 Assert.Equal(100, form.Rsx().Speed);
+
+                int changes = 0;
+                speed.PositionChange += (sender, e) => changes++;
+                TrackBar bar = speed.Get<TrackBar>("trackBar");
+                bar.Value = 30;
+                bar.Call("OnScroll", EventArgs.Empty);
+                Assert.Equal(1, changes);
+                Assert.Equal(30, form.Rsx().Speed);
 
                 LabelTrackBar deadBand = form.Get<LabelTrackBar>("dbandTrackBar");
                 deadBand.Position = 9;
