@@ -29,6 +29,12 @@ namespace IcsServoManager
         /// </summary>
         private Dictionary<string, string> devicesTable;
 
+        /// <summary>
+        /// Model index last read from or written to the servo, -1 before any. A cancelled model
+        /// change returns the selector to it.
+        /// </summary>
+        private int servoModelIndex = -1;
+
 
         #region == フォームイベント ==
 
@@ -877,9 +883,11 @@ namespace IcsServoManager
 
             foreach (string kpd in kpdList)
             {
+                // On Windows a three-letter pattern also matches longer extensions such as .kpdx,
+                // so only .kpd files are kept; their names without the extension are unique keys.
+                if (!Path.GetExtension(kpd).Equals(".kpd", StringComparison.OrdinalIgnoreCase))
+                    continue;
                 string key = Path.GetFileNameWithoutExtension(kpd);
-                // Keys are file names without their extension. Two files that differ only in
-                // extension cannot both appear, since the pattern is *.kpd.
                 kpdFiles.Add(key, kpd);
 
                 servoSelectBox.Items.Add(key);
@@ -1035,6 +1043,7 @@ namespace IcsServoManager
             }
 
             modelSelectBox.SelectedIndex = modelIndex;
+            servoModelIndex = modelIndex;
             modelSelectBox.SelectedIndexChanged += new System.EventHandler(this.modelSelectBox_SelectedIndexChanged);
 
             System.Threading.Thread.Sleep(250);
@@ -1125,11 +1134,11 @@ namespace IcsServoManager
             DialogResult dlgRes = MessageBox.Show(Resources.ConfirmChangeModelNumber, Resources.DialogTitleConfirm, MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
             if (dlgRes == DialogResult.Cancel)
             {
-                // The handler is detached while SelectedIndex is reset to 0. Otherwise the reset
-                // would re-enter this method, show the confirmation again and possibly write model
-                // 0.
+                // The handler is detached while SelectedIndex returns to the servo's model.
+                // Otherwise the reset would re-enter this method, show the confirmation again and
+                // possibly write that model.
                 modelSelectBox.SelectedIndexChanged -= new System.EventHandler(this.modelSelectBox_SelectedIndexChanged);
-                modelSelectBox.SelectedIndex = 0;
+                modelSelectBox.SelectedIndex = servoModelIndex;
                 modelSelectBox.SelectedIndexChanged += new System.EventHandler(this.modelSelectBox_SelectedIndexChanged);
                 return;
             }
@@ -1150,6 +1159,7 @@ namespace IcsServoManager
                 MessageBox.Show(Resources.CouldNotReadData);
                 return;
             }
+            servoModelIndex = modelSelectBox.SelectedIndex;
 
             // The servo is given time to apply the new model before its settings are read back.
             // The read that follows repeats the 0xC5 read in ReadServoData.

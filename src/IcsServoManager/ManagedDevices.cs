@@ -109,13 +109,16 @@ namespace IcsServoManager
             // Open the main key where system devices are organized in registry
             RegistryKey key = Registry.LocalMachine;
 
-            // If opening the key throws, this branch of the tree is skipped.
+            // If opening the key throws, or the key no longer exists, this branch of the tree is
+            // skipped.
             try { key = key.OpenSubKey(startKey); }
             catch { return; }
+            if (key == null) return;
 
 
-            // Get all the sub keys of key
+            // Get all the sub keys of key; the key itself is not needed after that
             List<string> subKeys = new List<string>(key.GetSubKeyNames());
+            key.Close();
 
             // Check each subKey for a device with a comport
             if (subKeys.Contains("Device Parameters"))

@@ -94,7 +94,7 @@ namespace IcsServoManager.Tests
                 Assert.Equal(RomDefaults, form.Rsx().RomData);
 
                 Dialogs.Answer(DialogResult.Cancel, () => model.SelectedIndex = 4);
-                Assert.Equal(0, model.SelectedIndex);
+                Assert.Equal(2, model.SelectedIndex);
             }
             using (MainForm form = Connected())
                 Assert.Equal(2, form.Get<ComboBox>("modelSelectBox").SelectedIndex);
@@ -105,6 +105,7 @@ namespace IcsServoManager.Tests
         {
             Dictionary<string, string> devices = new ManagedDevices().GetComportDeviceNames();
             Assert.Equal(Port, devices["USB Serial Port (" + Port + ")"]);
+            Assert.Empty(new ManagedDevices { RegStartKey = @"SYSTEM\CurrentControlSet\Enum\NoSuchBus" }.GetComportDeviceNames());
 
             using (MainForm form = new MainForm())
             {
