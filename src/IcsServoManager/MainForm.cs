@@ -734,7 +734,7 @@ namespace IcsServoManager
                 }
 
                 comSelectBox.Items.Clear();
-                comSelectBox.Items.Add("Disconnect");
+                comSelectBox.Items.Add(Resources.Disconnect);
                 foreach (string item in devicesTable.Keys)
                 {
                     comSelectBox.Items.Add(item);
@@ -957,7 +957,7 @@ namespace IcsServoManager
             {
                 // The write succeeds only when the last received byte is 0x06. Every byte of the
                 // reply must still arrive before the 500 ms read timeout.
-                if (rx[rx.Length - 1] != 0x06)
+                if (rx[rx.Length - 1] != RSx.Acknowledge)
                     return false;
             }
             else
@@ -1010,7 +1010,7 @@ namespace IcsServoManager
         {
 
             // モード取得
-            byte[] tx = new byte[] { 0xE5 };
+            byte[] tx = new byte[] { RSx.CommandReadSelect };
             byte[] rx = new byte[3];//ヘッダ+データ+チェックサム
 
             if (!Read(tx, ref rx))
@@ -1048,7 +1048,7 @@ namespace IcsServoManager
 
             System.Threading.Thread.Sleep(250);
             // データ取得
-            tx = new byte[] { 0xC5 };
+            tx = new byte[] { RSx.CommandRead };
             rx = new byte[18];//ヘッダ+データ+チェックサム
 
             if (!Read(tx, ref rx))
@@ -1082,7 +1082,7 @@ namespace IcsServoManager
             byte[] rx = new byte[19];
 
             // コマンドとデータ部設定
-            tx[0] = 0xD5;
+            tx[0] = RSx.CommandWrite;
             // The 16 data bytes come from rsx in index order and fill tx[1] through tx[16].
             for (int i = 1; i < tx.Length - 1; ++i)
                 tx[i] = rsx[i - 1];
@@ -1147,7 +1147,7 @@ namespace IcsServoManager
             byte[] rx = new byte[4];
 
             // モード書き込み
-            tx[0] = 0xF5;
+            tx[0] = RSx.CommandWriteSelect;
             // The model index sits in the upper nibble, matching how ReadServoData decodes the
             // mode byte: index 3 becomes 0x30. The same byte is sent twice, and Write only checks
             // that the last of the four reply bytes is 0x06.
@@ -1164,7 +1164,7 @@ namespace IcsServoManager
             // The servo is given time to apply the new model before its settings are read back.
             // The read that follows repeats the 0xC5 read in ReadServoData.
             System.Threading.Thread.Sleep(500);
-            tx = new byte[] { 0xC5 };
+            tx = new byte[] { RSx.CommandRead };
             rx = new byte[18];//ヘッダ+データ+チェックサム
 
             if (!Read(tx, ref rx))
