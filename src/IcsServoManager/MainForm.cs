@@ -662,7 +662,7 @@ namespace IcsServoManager
 
         private void comSelectBox_DropDown(object sender, EventArgs e)
         {
-            AssignComPort2();
+            AssignDeviceNames();
         }
         /// <summary>
         /// COM Port 割り当て関数
@@ -716,7 +716,7 @@ namespace IcsServoManager
         /// <summary>
         /// COM Port 割り当て関数
         /// </summary>
-        private void AssignComPort2()
+        private void AssignDeviceNames()
         {
             int maxStrWidth = 0;
 
@@ -759,7 +759,7 @@ namespace IcsServoManager
             // chosen.
             serialPort.Close();
 
-            bool flag = false;
+            bool opened = false;
             if (comSelectBox.SelectedIndex > 0)
             {
                 try
@@ -784,7 +784,7 @@ namespace IcsServoManager
                         return;
                     }
 
-                    flag = true;
+                    opened = true;
                 }
                 catch
                 {
@@ -800,7 +800,7 @@ namespace IcsServoManager
                 return;
             }
 
-            if (flag)
+            if (opened)
             {
                 // OverWriteOffset is set as in readButton_Click, so that balance and offset come
                 // from the servo on the first read after connecting, and then follows the box again.
