@@ -137,7 +137,7 @@ namespace IcsServoManager
                     _value = value;
                 }
                 trackBar.Value = (int)_value;
-                numericUpDown.Value = (int)_value;
+                numericUpDown.Value = _value;
             }
         }
         /// <summary>
@@ -217,9 +217,6 @@ namespace IcsServoManager
 
         #region VisualStudioDesigner GeneratedCode
 
-
-        #region VisualStudioDesigner GeneratedCode
-
         /// <summary> 
         /// 必要なデザイナ変数です。
         /// </summary>
@@ -255,8 +252,8 @@ namespace IcsServoManager
 
             // trackBar
             this.trackBar.AutoSize = false;
-            this.trackBar.Location = new System.Drawing.Point(197, 8 - 4);
-            this.trackBar.Margin = new System.Windows.Forms.Padding(3, 8 - 4, 3, 8 - 4);
+            this.trackBar.Location = new System.Drawing.Point(197, 4);
+            this.trackBar.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.trackBar.Maximum = 255;
             this.trackBar.Name = "trackBar";
             this.trackBar.Size = new System.Drawing.Size(200, 30);
@@ -273,11 +270,11 @@ namespace IcsServoManager
             this.label.Text = "label";
 
             // numericUpDown
-            this.numericUpDown.Location = new System.Drawing.Point(133, 8 - 3);
-            this.numericUpDown.Margin = new System.Windows.Forms.Padding(3, 8 - 4, 3, 8 - 4);
+            this.numericUpDown.Location = new System.Drawing.Point(133, 5);
+            this.numericUpDown.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.numericUpDown.Maximum = new decimal(new int[] { 255, 0, 0, 0 });
             this.numericUpDown.Name = "numericUpDown";
-            this.numericUpDown.Size = new System.Drawing.Size(50 + 8, 20 + 5);
+            this.numericUpDown.Size = new System.Drawing.Size(58, 25);
             this.numericUpDown.TabIndex = 2;
             this.numericUpDown.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.numericUpDown.ValueChanged += new System.EventHandler(this.numericUpDown_ValueChanged);
@@ -289,7 +286,7 @@ namespace IcsServoManager
             this.Controls.Add(this.numericUpDown);
             this.Controls.Add(this.trackBar);
             this.Font = new System.Drawing.Font("メイリオ", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
-            this.Margin = new System.Windows.Forms.Padding(3, 8 - 4, 3, 8 - 4);
+            this.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.Name = "LabelTrackBar";
             this.Size = new System.Drawing.Size(400, 38);
             ((System.ComponentModel.ISupportInitialize)(this.trackBar)).EndInit();
@@ -305,9 +302,6 @@ namespace IcsServoManager
         private System.Windows.Forms.Label label;
         private System.Windows.Forms.NumericUpDown numericUpDown;
         #endregion control
-
-        #endregion
-
 
         #endregion VisualStudioDesigner GeneratedCode
 
