@@ -23,7 +23,7 @@ namespace IcsServoManager
         // Dead Band    (DBND)
         private const int deadbandAddr = 4;
         // Dumping          (DUMP)
-        private const int dampimgAddr = 5;
+        private const int dampingAddr = 5;
         // Protect          (FAIL)
         private const int protectAddr = 6;
         // Stretch2 (INTG)
@@ -200,8 +200,8 @@ namespace IcsServoManager
         // Damping.
         public byte Damping
         {
-            get { return romData[dampimgAddr]; }
-            set { romData[dampimgAddr] = value; }
+            get { return romData[dampingAddr]; }
+            set { romData[dampingAddr] = value; }
         }
 
         // Protect.
@@ -451,28 +451,27 @@ namespace IcsServoManager
             // their new values.
             try
             {
-                StringBuilder retVal1 = new StringBuilder(256);
-                byte[] retVal2 = new byte[256];
-                uint lpStrRet;
+                byte[] sectionNames = new byte[256];
+                uint sectionNamesLength;
                 uint _Ret;
 
                 // Lists all section names. Dropping the last character removes the NUL that ends
                 // the final name, so a file with exactly one section yields one element. A file
                 // with no sections gives a length of -1, GetString throws, and Load returns false.
-                lpStrRet =
+                sectionNamesLength =
                         IniFileHandler.GetPrivateProfileStringByByteArray(
                             null, //セクション名
                             null, //キー名
                             "default",//デフォルト値
-                            retVal2,
-                            (uint)retVal2.Length,//配列サイズの長さ
+                            sectionNames,
+                            (uint)sectionNames.Length,//配列サイズの長さ
                             path //iniファイルのパス
                             );
 
                 string   strTemp;
 
                 //byte型配列をストリング化してから、NUL文字で場合分け
-                strTemp = System.Text.Encoding.Default.GetString(retVal2, 0, (int)(lpStrRet - 1));
+                strTemp = System.Text.Encoding.Default.GetString(sectionNames, 0, (int)(sectionNamesLength - 1));
 
                 //モデル名をセクション別に読み込み
                 string[] arrTemp = strTemp.Split('\0');
