@@ -12,7 +12,6 @@ namespace IcsServoManager
      /// </summary>
      public int Compare( Object x, Object y )
      {
-         int rv = -1;
          string xt = (string)x;
          string yt = (string)y;
          if (xt.Length == yt.Length)
@@ -20,8 +19,7 @@ namespace IcsServoManager
              return string.Compare(xt, yt);
          }
 
-         rv = xt.Length - yt.Length;
-         return rv;
+         return xt.Length - yt.Length;
      }
   }
 }
