@@ -62,13 +62,13 @@ namespace IcsServoManager
             RecursiveFindComportDeviceNames(RegStartKey, devicesList, portNamesToMatch);
 
             // If we found more than one then sort the list
-            if (devicesList.Count > 1 && doSort == true)
+            if (devicesList.Count > 1 && doSort)
             {
                 List<string> list = new List<string>();
 
                 foreach (string key in devicesList.Keys)
                 {
-                    list.Add(devicesList[key].ToString());
+                    list.Add(devicesList[key]);
                 }
 
                 string[] sortKey = list.ToArray();
@@ -79,13 +79,13 @@ namespace IcsServoManager
                 // Each sorted port name is matched to the first key still holding it. That entry
                 // is removed before the break, so a repeated port name pairs with a different key
                 // each time.
-                foreach (string sLLst in sortKey)
+                foreach (string portName in sortKey)
                 {
                     foreach (string key in devicesList.Keys)
                     {
-                        if (sLLst == devicesList[key].ToString())
+                        if (portName == devicesList[key])
                         {
-                            dicSortedList.Add(key, sLLst);
+                            dicSortedList.Add(key, portName);
                             devicesList.Remove(key);
                             break;
                         }
